@@ -1,0 +1,23 @@
+using System.ServiceModel;
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the client channel to the back end's service for the contract T. The contract needs a
+    /// session, so the binding is net.tcp, without security.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public T Channel;
+
+        /// <summary>
+        /// valueA is the server's host name and valueB its port. The endpoint is
+        /// net.tcp://HOST:PORT/ followed by the contract's name.
+        /// </summary>
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            Channel = new ChannelFactory<T>(binding, address).CreateChannel();
+        }
+    }
+}
