@@ -8,7 +8,8 @@ using System.Threading;
 using KNmShdcoBD.ServiceReference;
 namespace KNmShdcoWCF
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono's WCF sends a fault's own text to the client only when exception details are included.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KNmShdcoService : IKNmShdcoWCF
     {
         /// <summary>
