@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KNmShdcoBD;
 using KNmShdcoWCF;
 using Xunit;
 namespace KNmShdcoBD.Tests
@@ -69,6 +68,7 @@ namespace KNmShdcoBD.Tests
             Assert.Equal(0, dataOut);
             Assert.NotEmpty(txtError);
         }
+
         [Fact]
         public void AS_GetRecords_SendsConvertedInputAndClearsParams()
         {
