@@ -78,9 +78,10 @@ namespace KNmShdcoBD
             }
             catch (System.TimeoutException toe)
             {
+                // The service may have applied the delta before the time-out, so it is not sent
+                // again: this reconnects and logs in again, then reports the time-out.
                 InicializaServer();
-                object retorno = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (retorno == null) return DBNull.Value; else return retorno;
+                throw new System.Runtime.InteropServices.COMException((string)(toe.GetType().FullName + Message));
             }
             catch (Exception Ex)
             {
@@ -282,6 +283,8 @@ namespace KNmShdcoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            // The channel it replaces, often broken after a reconnect, is released first.
+            if (com != null) ((IClientChannel)com).Abort();
             // The endpoint values are stored before the channel is built, so a later reconnect
             // uses the same endpoint.
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmShdcoWCF>(valueA, valueB).Channel;            
@@ -521,12 +524,10 @@ namespace KNmShdcoBD
             }
             catch (System.TimeoutException toe)
             {
+                // The service may have run the statement before the time-out, so it is not sent
+                // again: this reconnects and logs in again, then reports the time-out.
                 InicializaServer();
-                object[] infoin1 = (object[])pDataIN;
-                object[] infoout;
-                int retorno = com.EjecutarSQL(infoin1, out infoout, out pStError);
-                pDataOUT = infoout;
-                return retorno;
+                throw new System.Runtime.InteropServices.COMException((string)(toe.GetType().FullName + "  " + Message));
             }
             catch (Exception Ex)
             {
@@ -550,7 +551,17 @@ namespace KNmShdcoBD
                 if (((IClientChannel)com).State == CommunicationState.Faulted)
                     ((IClientChannel)com).Abort();
                 else
-                    ((IClientChannel)com).Close();
+                {
+                    try
+                    {
+                        ((IClientChannel)com).Close();
+                    }
+                    catch
+                    {
+                        ((IClientChannel)com).Abort();
+                        throw;
+                    }
+                }
             }
         }
         #endregion

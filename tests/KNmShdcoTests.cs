@@ -15,10 +15,25 @@ namespace KNmShdcoBD.Tests
     public class KNmShdcoTests : IDisposable
     {
         const string Inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        readonly StringWriter consola = new StringWriter();
+        readonly Consola consola = new Consola();
         readonly KNmShdco appServer = new KNmShdco();
         readonly string port;
         ServiceHost host;
+
+        /// <summary>
+        /// The service's console. Al, when set, runs on each line the service writes, while the
+        /// call that wrote it is still on the server.
+        /// </summary>
+        class Consola : StringWriter
+        {
+            public Action<string> Al;
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (Al != null) Al(value);
+            }
+        }
 
         public KNmShdcoTests()
         {
@@ -132,17 +147,23 @@ namespace KNmShdcoBD.Tests
             object pars = DBNull.Value;
             object dataOut;
             string error;
-            Func<object>[] llamadas =
+            Reiniciar();
+            Assert.NotNull(appServer.AS_GetRecords("Clientes", 1, out count, 0, "", ref pars, ref ownerData));
+            Assert.Contains("ProgramLogin([\"ana\", \"secreto\"])", consola.ToString());
+            // The writes are not sent again when the connection is lost after the service ran
+            // them: they reconnect, log in again and report the time-out.
+            Action[] escrituras =
             {
-                () => appServer.AS_GetRecords("Clientes", 1, out count, 0, "", ref pars, ref ownerData),
                 () => appServer.AS_ApplyUpdates("Clientes", "delta", 0, out count, ref ownerData),
-                () => appServer.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error)
+                () => appServer.EjecutarSQL(new object[] { "insert" }, out dataOut, out error)
             };
-            foreach (Func<object> llamada in llamadas)
+            foreach (Action escritura in escrituras)
             {
-                Reiniciar();
+                string recibida = null;
+                consola.Al = linea => { if (recibida == null && !linea.StartsWith("ProgramLogin")) { recibida = linea; OperationContext.Current.Channel.Abort(); } };
                 consola.GetStringBuilder().Clear();
-                Assert.NotNull(llamada());
+                Assert.EndsWith(Inactividad, Assert.Throws<COMException>(escritura).Message);
+                Assert.Equal(consola.ToString().IndexOf(recibida), consola.ToString().LastIndexOf(recibida));
                 Assert.Contains("ProgramLogin([\"ana\", \"secreto\"])", consola.ToString());
             }
         }
