@@ -102,11 +102,11 @@ namespace KNmShdcoBD
             if (Params is object[] && !(Params is System.DBNull)) pars = (object[])Params; else { pars = new object[1]; pars[0] = Params; }
             try
             {
-                object resutl = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 // Params is set to "" after the call, so the caller never receives the array the
                 // service sent back through ref pars.
                 Params = "";
-                return resutl;
+                return retorno;
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
@@ -117,16 +117,16 @@ namespace KNmShdcoBD
                 InicializaServer();
                 // The retry reuses pars as it stood after the failed call, since that call passed
                 // it by ref.
-                object resutl = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
-                return resutl;
+                return retorno;
             }
             catch (System.TimeoutException toe)
             {
                 InicializaServer();
-                object resutl = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
-                return resutl;
+                return retorno;
             }
             catch (Exception Ex)
             {
