@@ -13,7 +13,7 @@ namespace KNmShdcoBD
     [ComVisible(true)]
     public interface IAppServerProxy
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -52,8 +52,8 @@ namespace KNmShdcoBD
         /// These keep the last endpoint values from Set_Appserver so InicializaServer can rebuild
         /// the channel.
         /// </summary>
-        string g_valueA = null;
-        string g_valueB = null;
+        string g_host = null;
+        string g_port = null;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -273,21 +273,21 @@ namespace KNmShdcoBD
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException((string)(g_Txterror));
             }
         }
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The channel it replaces, often broken after a reconnect, is released first.
             if (com != null) ((IClientChannel)com).Abort();
             // The endpoint values are stored before the channel is built, so a later reconnect
             // uses the same endpoint.
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmShdcoWCF>(valueA, valueB).Channel;            
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmShdcoWCF>(host, port).Channel;            
         }
 
 

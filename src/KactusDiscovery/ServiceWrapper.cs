@@ -10,13 +10,12 @@ namespace KactusDiscovery
         public T Channel;
 
         /// <summary>
-        /// valueA is the server's host name and valueB its port. The endpoint is
-        /// net.tcp://HOST:PORT/ followed by the contract's name.
+        /// The endpoint is net.tcp://host:port/ followed by the contract's name.
         /// </summary>
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress address = new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }
