@@ -61,19 +61,19 @@ namespace KNmShdcoBD
             {
                 // COM callers get DBNull.Value instead of a null reference when the service
                 // returns nothing.
-                object retorno = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (retorno == null) return DBNull.Value; else return retorno;
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 // This reconnects and logs in again, then retries once. If the retry fails, that
                 // exception is not caught here and reaches the caller as it is.
                 InicializaServer();
-                object retorno = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object retorno = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (retorno == null) return DBNull.Value; else return retorno;
             }
             catch (System.TimeoutException toe)
@@ -102,7 +102,7 @@ namespace KNmShdcoBD
             if (Params is object[] && !(Params is System.DBNull)) pars = (object[])Params; else { pars = new object[1]; pars[0] = Params; }
             try
             {
-                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 // Params is set to "" after the call, so the caller never receives the array the
                 // service sent back through ref pars.
                 Params = "";
@@ -110,21 +110,21 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 InicializaServer();
                 // The retry reuses pars as it stood after the failed call, since that call passed
                 // it by ref.
-                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
                 return retorno;
             }
             catch (System.TimeoutException toe)
             {
                 InicializaServer();
-                object retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
+                object retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pars, ref OwnerData);
                 Params = "";
                 return retorno;
             }
@@ -143,16 +143,16 @@ namespace KNmShdcoBD
             if (!(Data is System.DBNull)) param = (object[])Data; else { param = new object[1]; param[0] = ""; }
             try
             {
-                return (object)com.AS_DataRequest(ProviderName, param);
+                return com.AS_DataRequest(ProviderName, param);
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 InicializaServer();               
-                return (object)com.AS_DataRequest(ProviderName, param);
+                return com.AS_DataRequest(ProviderName, param);
             }
             catch (System.TimeoutException toe)
             {
@@ -167,16 +167,16 @@ namespace KNmShdcoBD
         {
             try
             {
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 InicializaServer();
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (System.TimeoutException toe)
             {
@@ -191,16 +191,16 @@ namespace KNmShdcoBD
         {
             try
             {
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 InicializaServer();
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException toe)
             {
@@ -215,16 +215,16 @@ namespace KNmShdcoBD
         {
             try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);                
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);                
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
                 InicializaServer();
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException toe)
             {
@@ -243,11 +243,11 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {                
-                throw new System.Runtime.InteropServices.COMException((string)(ece.Message));
+                throw new System.Runtime.InteropServices.COMException(ece.Message);
             }
             catch (System.TimeoutException toe)
             {
@@ -276,7 +276,7 @@ namespace KNmShdcoBD
             Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
-                throw new System.Runtime.InteropServices.COMException((string)(g_Txterror));
+                throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
         public void Set_Appserver(string host, string port)
@@ -307,7 +307,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -326,7 +326,7 @@ namespace KNmShdcoBD
             }
             catch (Exception Ex)
             {
-                throw new System.Runtime.InteropServices.COMException((string)(Ex.Message));
+                throw new System.Runtime.InteropServices.COMException(Ex.Message);
             }
         }
         public int Generic(object pDataIN, out object pDataOUT)
@@ -353,7 +353,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -377,7 +377,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -402,7 +402,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -430,7 +430,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -451,14 +451,12 @@ namespace KNmShdcoBD
             {
                 object[] infoin1 = (object[])pDataIN;
                
-                int retorno = com.GenerarRMT(infoin1);
-
-                return retorno;
+                return com.GenerarRMT(infoin1);
 
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -483,7 +481,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
@@ -510,7 +508,7 @@ namespace KNmShdcoBD
             }
             catch (System.ServiceModel.FaultException faultEx)
             {
-                throw new System.Runtime.InteropServices.COMException((string)faultEx.Message);
+                throw new System.Runtime.InteropServices.COMException(faultEx.Message);
             }
             catch (System.ServiceModel.CommunicationException ece)
             {
